@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SQLite;
+using ElvaLin.Model;
+
+namespace ElvaLin.DAL
+{
+    public class BookDao : BaseDao
+    {
+        public BookDao() : base()
+        {
+            // Each DAO ensures its table exists; CreateTable adds missing columns without dropping
+            // data.
+            sqlconnection.CreateTable<Book>();
+        }
+
+        public void CreateBook(Book book)
+        {
+            // AutoIncrement fills book.Id after the insert.
+            sqlconnection.Insert(book);
+        }
+
+        public void SaveBook(Book book)
+        {
+            // Matches the row by primary key, so Id must be set.
+            sqlconnection.Update(book);
+        }
+
+        public List<Book> GetBooks()
+        {            
+            return sqlconnection.Table<Book>().Select(t => t).ToList();
+        }
+
+        public List<Book> GetBooksForGenre(string genre)
+        {
+            // Equals becomes SQL equality, which is case sensitive here, unlike the search
+            // methods.
+            return sqlconnection.Table<Book>().Select(t => t).Where(x => x.LiteraryGenre.Equals(genre)).OrderByDescending(x => x.Uses).ToList();
+        }
+
+        public int? GetMaxIdBook()
+        {            
+            int? ret = 0;
+
+            // Max over an empty table may throw or yield null.
+            ret = sqlconnection.Table<Book>().Max(x => x.Id);
+
+            return ret;
+        }
+
+        public int TotalBooksForCatalogue(string catalogue)
+        {
+            var v = sqlconnection.Table<Book>().Where(x => x.Catalogue.Equals(catalogue)).Count();
+
+            return v;
+        }
+
+        public List<Book> GetBooks(string searchCriteria)
+        {
+            // Case-insensitive substring match on four fields; a null field or null criteria can
+            // fail.
+            return sqlconnection.Table<Book>().Select(t => t).Where(p => p.Title.ToUpper().Contains(searchCriteria.ToUpper()) || 
+                                                                         p.Author.ToUpper().Contains(searchCriteria.ToUpper()) || 
+                                                                         p.Isbn.ToUpper().Contains(searchCriteria.ToUpper()) || 
+                                                                         p.Catalogue.ToUpper().Contains(searchCriteria.ToUpper())).ToList();
+        }
+
+        public int TotalBooksForGenre(string genre)
+        {
+            var v = sqlconnection.Table<Book>().Where(x => x.LiteraryGenre.Equals(genre)).Count();
+
+            return v;
+        }
+
+        public int TotalBooksForEditorial(string editorial)
+        {
+            var v = sqlconnection.Table<Book>().Where(x => x.Editorial.Equals(editorial)).Count();
+
+            return v;
+        }
+
+        public int TotalBooksForLanguage(string language)
+        {
+            var v = sqlconnection.Table<Book>().Where(x => x.Language.Equals(language)).Count();
+
+            return v;
+        }
+
+        public int TotalBooksByGenreByCatalogue(string genre, string catalogue)
+        {
+            var v = sqlconnection.Table<Book>().Where(x => x.LiteraryGenre.Equals(genre) && x.Catalogue.Equals(catalogue)).Count();
+
+            return v;
+        }
+
+        public int TotalBooksForTitle(string title)
+        {
+            var v = sqlconnection.Table<Book>().Where(x => x.Title.Equals(title)).Count();
+
+            return v;
+        }
+
+        public void DeleteBook(Book book)
+        {
+            sqlconnection.Delete(book);
+        }
+
+        /// <summary>
+        /// Reads Uses from the stored row, so unsaved changes on b are ignored; it returns 0 when
+        /// no row is found.
+        /// </summary>
+        public int GetUsesforBook(Book b)
+        {
+            int ret = 0;
+            var v = sqlconnection.Table<Book>()
+                                 .Select(t => t)
+                                 .Where(p => p.Id == b.Id)
+                                 .FirstOrDefault();
+
+            if (v != null) {
+                ret = v.Uses;
+            }
+
+            return ret;
+        }
+
+        public List<Book> GetBooksForCatalogue(string catalogue)
+        {
+            // A substring match, so catalogue "A" also returns books in "Art".
+            return sqlconnection.Table<Book>().Select(t => t)
+                                              .Where(p => p.Catalogue.ToUpper().Contains(catalogue.ToUpper())).ToList();
+            
+        }
+    }
+}
