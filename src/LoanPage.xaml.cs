@@ -1,4 +1,3 @@
-using Android.Content;
 using ElvaLin.BLL;
 using ElvaLin.Model;
 using System;

@@ -10,7 +10,6 @@ using ElvaLin.Utilities;
 using Plugin.Media.Abstractions;
 using ZXing.Net.Mobile.Forms;
 using ZXing;
-using ZXing.Mobile;
 
 namespace ElvaLin
 {

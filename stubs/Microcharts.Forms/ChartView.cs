@@ -1,0 +1,17 @@
+// Stand-in for Microcharts.Forms (not served here): the view that holds a chart. It draws nothing.
+using Xamarin.Forms;
+
+namespace Microcharts.Forms
+{
+    public class ChartView : View
+    {
+        public static readonly BindableProperty ChartProperty =
+            BindableProperty.Create(nameof(Chart), typeof(Chart), typeof(ChartView));
+
+        public Chart Chart
+        {
+            get { return (Chart)GetValue(ChartProperty); }
+            set { SetValue(ChartProperty, value); }
+        }
+    }
+}
