@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using ElvaLin.BLL;
 using ElvaLin.Host;
+using ElvaLin.Model;
+using SkiaSharp;
 using Xunit;
+using ZXing;
 
 // The database lives in the Personal folder under HOME, which each case sets for itself.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -47,6 +51,32 @@ namespace ElvaLin.Tests
         protected void Answer(string line)
         {
             Phone.Execute(line);
+        }
+
+        protected Book AddBook(string title, string author, string genre, string catalogue = "Casa", string isbn = null)
+        {
+            var book = new Book { Id = -1, Title = title, Author = author, LiteraryGenre = genre, Catalogue = catalogue, Isbn = isbn };
+            new BookService().SaveBook(book);
+            return book;
+        }
+
+        /// <summary>
+        /// A PNG picture of an EAN-13 barcode, made with ZXing.Net's writer, as a camera would see it.
+        /// </summary>
+        protected string BarcodePicture(string code)
+        {
+            var writer = new BarcodeWriterPixelData { Format = BarcodeFormat.EAN_13 };
+            writer.Options.Width = 300;
+            writer.Options.Height = 120;
+            var data = writer.Write(code);
+            var info = new SKImageInfo(data.Width, data.Height, SKColorType.Bgra8888, SKAlphaType.Premul);
+            var path = Path.Combine(Home, code + ".png");
+            using (var image = SKImage.FromPixelCopy(info, data.Pixels))
+            using (var png = image.Encode(SKEncodedImageFormat.Png, 100))
+            {
+                File.WriteAllBytes(path, png.ToArray());
+            }
+            return path;
         }
 
         public void Dispose()
