@@ -60,12 +60,12 @@ namespace ElvaLin
                     stackBooks.Orientation = StackOrientation.Horizontal;
                     int elementos = 20;
                     int actual = 0;                                      
-                    // The counter is raised before the check, so the loop stops when it reaches 20
-                    // and at most 19 books are shown per genre.
+                    // The counter is raised before the check, so the loop stops past 20 and at most
+                    // 20 books are shown per genre.
                     foreach (var book in bookService.GetBooksForGenre(domain.Value))
                     {
                         actual++;
-                        if (actual >= elementos)
+                        if (actual > elementos)
                         {
                             break;
                         }

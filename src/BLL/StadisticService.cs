@@ -61,14 +61,13 @@ namespace ElvaLin.BLL
 
             using (var dao = new BookDao())
             {
-                // Each catalogue entry gets counts for the passed catalogue, not for cat, so every
-                // group holds the same numbers.
+                // Each catalogue entry gets the counts of its own books.
                 foreach (Catalogue cat in catalogues)
                 {
                     List<Stadistic> innerStadistics = new List<Stadistic>();
                     foreach (Domain genre in genres)
                     {
-                        int value = dao.TotalBooksByGenreByCatalogue(genre.Name, catalogue);
+                        int value = dao.TotalBooksByGenreByCatalogue(genre.Name, cat.Name);
                         innerStadistics.Add(new Stadistic { Name = genre.Name, Value = value });
                     }
                     stadistics.Add(new StadisticCatalogueGenre { catalogue = cat, stadistics = innerStadistics });

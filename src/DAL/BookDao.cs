@@ -127,9 +127,9 @@ namespace ElvaLin.DAL
 
         public List<Book> GetBooksForCatalogue(string catalogue)
         {
-            // A substring match, so catalogue "A" also returns books in "Art".
+            // An exact match, so catalogue "A" does not return books in "Art".
             return sqlconnection.Table<Book>().Select(t => t)
-                                              .Where(p => p.Catalogue.ToUpper().Contains(catalogue.ToUpper())).ToList();
+                                              .Where(p => p.Catalogue == catalogue).ToList();
             
         }
     }

@@ -3,8 +3,7 @@ namespace ElvaLin.Utilities
     public static class Mapper
     {
         /// <summary>
-        /// Copies every Book column but leaves Uses at zero, and Friend and ReturnDate at their
-        /// defaults.
+        /// Copies every Book column; Friend and ReturnDate are left out.
         /// </summary>
         public static Model.Book Map(Model.BookLoan bookLoan)
         {
@@ -23,13 +22,13 @@ namespace ElvaLin.Utilities
             book.Title = bookLoan.Title;
             book.Picture = bookLoan.Picture;
             book.IsBorrowed = bookLoan.IsBorrowed;
+            book.Uses = bookLoan.Uses;
 
             return book;
         }
         #region Mapper to convert one object model to another
         /// <summary>
-        /// Copies the shared Book columns only; Uses, Friend and ReturnDate are not set from the
-        /// book.
+        /// Copies the shared Book columns only; Friend and ReturnDate are not set from the book.
         /// </summary>
         public static Model.BookLoan Map(Model.Book book)
         {
@@ -48,6 +47,7 @@ namespace ElvaLin.Utilities
             bookLoan.Title = book.Title;
             bookLoan.Picture = book.Picture;
             bookLoan.IsBorrowed = book.IsBorrowed;
+            bookLoan.Uses = book.Uses;
 
             return bookLoan;
         }
