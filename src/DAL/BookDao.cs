@@ -58,12 +58,12 @@ namespace ElvaLin.DAL
 
         public List<Book> GetBooks(string searchCriteria)
         {
-            // Case-insensitive substring match on four fields; a null field or null criteria can
-            // fail.
+            // Case-insensitive substring match on four fields; ISBN and library are optional, so
+            // a null there is read as empty. A null criteria can fail.
             return sqlconnection.Table<Book>().Select(t => t).Where(p => p.Title.ToUpper().Contains(searchCriteria.ToUpper()) || 
                                                                          p.Author.ToUpper().Contains(searchCriteria.ToUpper()) || 
-                                                                         p.Isbn.ToUpper().Contains(searchCriteria.ToUpper()) || 
-                                                                         p.Catalogue.ToUpper().Contains(searchCriteria.ToUpper())).ToList();
+                                                                         (p.Isbn ?? string.Empty).ToUpper().Contains(searchCriteria.ToUpper()) || 
+                                                                         (p.Catalogue ?? string.Empty).ToUpper().Contains(searchCriteria.ToUpper())).ToList();
         }
 
         public int TotalBooksForGenre(string genre)

@@ -39,8 +39,8 @@ namespace ElvaLin.DAL
                                   .Where(x => x.IsBorrowed == true)
                                   .Where(p => p.Title.ToUpper().Contains(criteria.ToUpper()) ||
                                               p.Author.ToUpper().Contains(criteria.ToUpper()) ||
-                                              p.Isbn.ToUpper().Contains(criteria.ToUpper()) ||
-                                              p.Catalogue.ToUpper().Contains(criteria.ToUpper())).ToList();
+                                              (p.Isbn ?? string.Empty).ToUpper().Contains(criteria.ToUpper()) ||
+                                              (p.Catalogue ?? string.Empty).ToUpper().Contains(criteria.ToUpper())).ToList();
         }
 
         public List<Loan> GetLoanDataForBook(Book book)
