@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using ElvaLin.BLL;
 using ElvaLin.Host;
 using ElvaLin.Model;
@@ -34,14 +36,18 @@ namespace ElvaLin.Tests
         protected string Personal => Path.Combine(Home, "Documents");
         protected string Screen => Phone.Screen();
 
+        /// <summary>
+        /// What the screen shows of each numbered thing, in order.
+        /// </summary>
+        protected string[] Things => Regex.Matches(Screen, @"^\[\d+\] (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+
         protected void Start()
         {
             Phone = Phone.Start(Output);
         }
 
         /// <summary>
-        /// Uses the thing of that name on the screen, with text for an input; "back" and alert
-        /// answers go to Answer.
+        /// Uses the thing of that name on the screen, with text for an input.
         /// </summary>
         protected void Use(string name, string text = null, int nth = 1)
         {
@@ -53,11 +59,53 @@ namespace ElvaLin.Tests
             Phone.Execute(line);
         }
 
+        protected void AssertAlert(string message)
+        {
+            Assert.Contains(": " + message + " [", Screen);
+            Answer("");
+        }
+
+        protected void Back()
+        {
+            Phone.Execute("back");
+        }
+
+        /// <summary>
+        /// Fills what NewBook requires: title, author and genre.
+        /// </summary>
+        protected void FillBook(string title, string author, string genre)
+        {
+            Use("Title", title);
+            Use("Author", author);
+            Use("Seleccione un género", genre);
+        }
+
         protected Book AddBook(string title, string author, string genre, string catalogue = "Casa", string isbn = null)
         {
             var book = new Book { Id = -1, Title = title, Author = author, LiteraryGenre = genre, Catalogue = catalogue, Isbn = isbn };
             new BookService().SaveBook(book);
             return book;
+        }
+
+        protected void FillFriend(string name, string phone, string email, string genre)
+        {
+            Use("Name", name);
+            Use("TelephoneNumber", phone);
+            Use("Email", email);
+            Use("Seleccione", genre);
+            Use("Guardar");
+        }
+
+        protected User AddFriend(string name, string email)
+        {
+            var friend = new User { UserId = -1, Name = name, Email = email, TelephoneNumber = "555", Genre = "Amiga", Avatar = "friendGirl.png" };
+            new UserService().Save(friend);
+            return friend;
+        }
+
+        protected void Lend(Book book, User friend, DateTime returnDate)
+        {
+            new LoanService().Save(new Loan { UserId = friend.UserId, BookId = book.Id, ReturnDate = returnDate, RealReturnDate = returnDate }, book);
         }
 
         /// <summary>

@@ -8,24 +8,18 @@ namespace ElvaLin.Tests
 {
     public class FriendTests : AppTest
     {
-        void AddFriend(string name, string phone, string email, string genre)
-        {
-            Use("Name", name);
-            Use("TelephoneNumber", phone);
-            Use("Email", email);
-            Use("Seleccione", genre);
-            Use("Guardar");
-        }
-
         [Fact]
         public void FriendsAreListedAddedEditedAndDeletedUnlessALoanNamesThem()
         {
             Use("Configuración");
             Use("Amigos");
             Use("Crear");
-            AddFriend("Ana", "555 1234", "ana@example.com", "Amiga");
+            FillFriend("Ana", "555 1234", "ana@", "Amiga");
+            AssertAlert("Al menos debes suministrar, nombre, teléfono, correo electrónico y saber si es amigo o amiga");
+            Use("Email", "ana@example.com");
+            Use("Guardar");
             Use("Crear");
-            AddFriend("Luis", "555 9876", "luis@example.com", "Amigo");
+            FillFriend("Luis", "555 9876", "luis@example.com", "Amigo");
             Assert.Contains("[2] Ana | ana@example.com\n[3] Luis | luis@example.com", Screen);
 
             Use("Ana | ana@example.com");
@@ -42,9 +36,8 @@ namespace ElvaLin.Tests
             Use("Ana | ana.maria@example.com");
             Use("Eliminar");
             Answer("Seguro");
-            Assert.Contains("No es posible eliminar a tu Amiga porque tiene libros prestados", Screen);
-            Answer("");
-            Phone.Execute("back");
+            AssertAlert("No es posible eliminar a tu Amiga porque tiene libros prestados");
+            Back();
 
             Use("Luis | luis@example.com");
             Use("Eliminar");
