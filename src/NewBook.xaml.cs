@@ -361,6 +361,9 @@ namespace ElvaLin
 					if (bookupdate != null)
 					{
 						book.Id = bookupdate.Id;
+						// The form does not show the loan state or the use count, so an edit keeps them.
+						book.IsBorrowed = bookupdate.IsBorrowed;
+						book.Uses = bookupdate.Uses;
 						// A cover picked in this session wins; otherwise the stored cover is kept,
 						// and a null stored cover becomes "" so the Length check below works.
 						pathpicturebook = (pathpicturebook.Length > 0) ? pathpicturebook : (bookupdate.Picture == null) ? "" : bookupdate.Picture;

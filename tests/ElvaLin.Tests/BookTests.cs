@@ -168,9 +168,11 @@ namespace ElvaLin.Tests
         }
 
         [Fact]
-        public void EditingABookUpdatesItsRow()
+        public void EditingABookUpdatesItsRowAndKeepsItsLoanAndUses()
         {
             var book = AddBook("El tunel", "Ernesto Sabato", "Romance");
+            book.Uses = 4; // stored when the loan saves the book
+            Lend(book, AddFriend("Ana", "ana@example.com"), System.DateTime.Today.AddDays(7));
             Start();
             Use("addiportada.png");
             Use("Editar");
@@ -182,6 +184,7 @@ namespace ElvaLin.Tests
 
             var saved = new BookService().GetBooks().Single();
             Assert.Equal((book.Id, "El túnel", "Ernesto Sabato", "Romance"), (saved.Id, saved.Title, saved.Author, saved.LiteraryGenre));
+            Assert.Equal((true, 5), (saved.IsBorrowed, saved.Uses));
         }
 
         [Fact]
