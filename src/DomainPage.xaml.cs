@@ -86,7 +86,7 @@ namespace ElvaLin
             StringBuilder message = new StringBuilder();
             StringBuilder messageError = new StringBuilder();
 
-            message.Append("Estás seguro de eliminar");
+            message.Append("Estás seguro de eliminar ");
             messageError.Append("No es posible eliminar ");
 
             switch (domainUpdate.Type)

@@ -57,6 +57,7 @@ namespace ElvaLin.Tests
             Assert.Equal("Novela", new BookService().GetBooks().Single().LiteraryGenre);
             Use("Novela");
             Use("Eliminar");
+            Assert.Contains("Estás seguro de eliminar el género literario? [Seguro] [No]", Screen);
             Answer("Seguro");
             AssertAlert("No es posible eliminar el género literario porque tiene libros asociados");
             Back();
