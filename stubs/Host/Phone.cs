@@ -240,8 +240,13 @@ namespace ElvaLin.Host
                     return;
                 case DatePicker date:
                     var dateName = FieldName(page, date);
-                    AddThing(dateName, dateName + ": " + date.Date.ToString("yyyy-MM-dd"),
-                        text => date.Date = DateTime.ParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                    AddThing(dateName, dateName + ": " + date.Date.ToString("yyyy-MM-dd"), text =>
+                    {
+                        if (DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day))
+                        {
+                            date.Date = day;
+                        }
+                    });
                     return;
                 case Button button:
                     AddThing(button.Text, button.Text, text => button.SendClicked());
@@ -259,7 +264,7 @@ namespace ElvaLin.Host
                 case ChartView chart:
                     foreach (var entry in chart.Chart?.Entries ?? Enumerable.Empty<Microcharts.Entry>())
                     {
-                        lines.Add("  " + entry.ValueLabel);
+                        AddThing(entry.ValueLabel, entry.ValueLabel, text => { });
                     }
                     return;
             }

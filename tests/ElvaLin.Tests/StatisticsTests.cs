@@ -27,8 +27,8 @@ namespace ElvaLin.Tests
 
             Use("Estadísticas");
 
-            Assert.Contains("-- Bibliotecas --\nLibros por biblioteca\n  Casa 2\n  Oficina 1\n"
-                + "-- Préstamos --\nLibros prestados y Préstamos vencidos\n  Prestados 2\n  Vencidos 1\n", Screen);
+            Assert.Contains("-- Bibliotecas --\nLibros por biblioteca\n[1] Casa 2\n[2] Oficina 1\n"
+                + "-- Préstamos --\nLibros prestados y Préstamos vencidos\n[3] Prestados 2\n[4] Vencidos 1\n", Screen);
         }
 
         [Fact]
