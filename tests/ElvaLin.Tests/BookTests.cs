@@ -148,18 +148,13 @@ namespace ElvaLin.Tests
         public void ValuesAddedFromNewBookAreSelectedInTheirPickers()
         {
             Use("Nuevo");
-            Use("AddDomain.png", nth: 1);
-            Use("DomainValue", "Francés");
-            Use("Guardar");
-            Use("AddDomain.png", nth: 2);
-            Use("DomainValue", "Sudamericana");
-            Use("Guardar");
-            Use("AddDomain.png", nth: 3);
-            Use("DomainValue", "Poesía");
-            Use("Guardar");
-            Use("AddDomain.png", nth: 4);
-            Use("Name", "Casa");
-            Use("Guardar");
+            var icon = 0;
+            foreach (var (entry, value) in new[] { ("DomainValue", "Francés"), ("DomainValue", "Sudamericana"), ("DomainValue", "Poesía"), ("Name", "Casa") })
+            {
+                Use("AddDomain.png", nth: ++icon);
+                Use(entry, value);
+                Use("Guardar");
+            }
 
             Assert.Contains("Seleccione un Idioma: Francés (Español | Francés |", Screen);
             Assert.Contains("Seleccione una Editorial: Sudamericana (Sudamericana)", Screen);
