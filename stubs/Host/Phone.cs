@@ -117,7 +117,7 @@ namespace ElvaLin.Host
         void Answer(string answer)
         {
             var alert = Alert;
-            var buttons = new[] { alert.Accept, alert.Cancel }.Where(b => b != null).ToList();
+            var buttons = Buttons(alert);
             var chosen = answer.Length == 0 ? buttons[0]
                 : buttons.FirstOrDefault(b => string.Equals(b, answer, StringComparison.OrdinalIgnoreCase));
             if (chosen == null)
@@ -127,6 +127,14 @@ namespace ElvaLin.Host
             }
             alerts.Dequeue();
             alert.SetResult(chosen == alert.Accept);
+        }
+
+        /// <summary>
+        /// The alert's buttons in order; a one-button alert has only Cancel.
+        /// </summary>
+        static List<string> Buttons(AlertArguments alert)
+        {
+            return new[] { alert.Accept, alert.Cancel }.Where(b => b != null).ToList();
         }
 
         /// <summary>
@@ -152,7 +160,7 @@ namespace ElvaLin.Host
             Show();
             if (Alert != null)
             {
-                var buttons = string.Join(" ", new[] { Alert.Accept, Alert.Cancel }.Where(b => b != null).Select(b => "[" + b + "]"));
+                var buttons = string.Join(" ", Buttons(Alert).Select(b => "[" + b + "]"));
                 return "** " + Alert.Title + ": " + Alert.Message + " " + buttons + "\n";
             }
             return string.Join("\n", lines) + "\n";
