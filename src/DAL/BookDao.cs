@@ -43,8 +43,8 @@ namespace ElvaLin.DAL
         {            
             int? ret = 0;
 
-            // Max over an empty table may throw or yield null.
-            ret = sqlconnection.Table<Book>().Max(x => x.Id);
+            // Max over an empty table yields null.
+            ret = sqlconnection.Table<Book>().Max(x => (int?)x.Id);
 
             return ret;
         }

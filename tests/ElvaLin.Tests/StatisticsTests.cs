@@ -34,6 +34,7 @@ namespace ElvaLin.Tests
         [Fact]
         public void ServiceCallsCountTheStoredBooks()
         {
+            Assert.Equal(0, new BookService().GetMaxIdBook());
             AddLibraries();
             AddBook("Rayuela", "Julio Cortázar", "Romance", "Casa");
             AddBook("Ficciones", "Jorge Luis Borges", "Misterio", "Casa");
