@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using ElvaLin.BLL;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -22,7 +23,8 @@ namespace ElvaLin
                 loader.IsRunning = true;
 
                 CatalogueService bll = new CatalogueService();
-                var resultado=bll.DownloadCatalogue(txturl.Text);
+                // The download runs off the main thread, so the indicator shows and the page answers.
+                var resultado=await Task.Run(() => bll.DownloadCatalogue(txturl.Text));
 
                 loader.IsVisible = false;
                 loader.IsEnabled = false;

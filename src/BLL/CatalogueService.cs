@@ -78,9 +78,11 @@ namespace ElvaLin.BLL
             int totalLines = 0;
             try
             {
-                WebClient webclient = new WebClient();
                 String path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Catalogue.csv";
-                webclient.DownloadFile(url, path);
+                using (WebClient webclient = new WebClient())
+                {
+                    webclient.DownloadFile(url, path);
+                }
 
                 string[] lines = File.ReadAllLines(path, Encoding.UTF8);
                 totalLines = lines.Length;

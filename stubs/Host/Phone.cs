@@ -21,6 +21,7 @@ namespace ElvaLin.Host
         static Phone current;
         readonly Queue<AlertArguments> alerts = new Queue<AlertArguments>();
         readonly Queue<Action> mainThread = new Queue<Action>();
+        SynchronizationContext mainContext;
         readonly List<Thing> things = new List<Thing>();
         readonly List<string> lines = new List<string>();
         public TextWriter Out { get; private set; }
@@ -35,13 +36,22 @@ namespace ElvaLin.Host
                     (page, alert) => current.alerts.Enqueue(alert));
             }
             current = new Phone { Out = output };
+            current.mainContext = new MainThreadContext(current);
             Device.PlatformServices = new PlatformServices(current);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<INativeFont, NativeFont>();
             DependencyService.Register<IAdInterstitial, AdInterstitial>();
+            current.OnMainThread(current.Open);
+            return current;
+        }
 
-            current.App = new App();
-            var navigation = (NavigationPage)current.App.MainPage;
+        /// <summary>
+        /// What the phone does when the app opens.
+        /// </summary>
+        void Open()
+        {
+            App = new App();
+            var navigation = (NavigationPage)App.MainPage;
             navigation.Pushed += (sender, e) =>
             {
                 var stack = navigation.Navigation.NavigationStack;
@@ -63,8 +73,6 @@ namespace ElvaLin.Host
             };
             Appear(navigation);
             Appear(navigation.CurrentPage);
-            current.RunMainThread();
-            return current;
         }
 
         /// <summary>
@@ -85,7 +93,11 @@ namespace ElvaLin.Host
         /// </summary>
         public void Execute(string line)
         {
-            line = line.Trim();
+            OnMainThread(() => Command(line.Trim()));
+        }
+
+        void Command(string line)
+        {
             if (Alert != null)
             {
                 Answer(line);
@@ -111,7 +123,6 @@ namespace ElvaLin.Host
                     Out.WriteLine("(no such command: " + line + ")");
                 }
             }
-            RunMainThread();
         }
 
         void Answer(string answer)
@@ -171,12 +182,59 @@ namespace ElvaLin.Host
             Out.Write(Screen());
         }
 
-        void RunMainThread()
+        /// <summary>
+        /// Runs work as the phone's main thread does: what the app awaits comes back to this thread,
+        /// and while the page on top shows a running ActivityIndicator, the phone waits for the work
+        /// that goes on elsewhere to send its result back.
+        /// </summary>
+        void OnMainThread(Action work)
         {
-            while (mainThread.Count > 0)
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(mainContext);
+            try
             {
-                mainThread.Dequeue()();
+                work();
+                Action next;
+                while ((next = NextOnMainThread()) != null)
+                {
+                    next();
+                }
             }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        Action NextOnMainThread()
+        {
+            lock (mainThread)
+            {
+                while (mainThread.Count == 0 && Busy(Top))
+                {
+                    Monitor.Wait(mainThread);
+                }
+                return mainThread.Count > 0 ? mainThread.Dequeue() : null;
+            }
+        }
+
+        void Post(Action action)
+        {
+            lock (mainThread)
+            {
+                mainThread.Enqueue(action);
+                Monitor.PulseAll(mainThread);
+            }
+        }
+
+        static bool Busy(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+            {
+                return false;
+            }
+            return element is ActivityIndicator indicator ? indicator.IsRunning
+                : ((IElementController)element).LogicalChildren.Any(Busy);
         }
 
         void Show()
@@ -329,7 +387,7 @@ namespace ElvaLin.Host
             public string RuntimePlatform => "Host";
             public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
 
-            public void BeginInvokeOnMainThread(Action action) => phone.mainThread.Enqueue(action);
+            public void BeginInvokeOnMainThread(Action action) => phone.Post(action);
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 
             public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
@@ -355,6 +413,18 @@ namespace ElvaLin.Host
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
             public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
             public void OpenUriAction(Uri uri) => throw new NotSupportedException();
+        }
+
+        class MainThreadContext : SynchronizationContext
+        {
+            readonly Phone phone;
+
+            public MainThreadContext(Phone phone)
+            {
+                this.phone = phone;
+            }
+
+            public override void Post(SendOrPostCallback callback, object state) => phone.Post(() => callback(state));
         }
 
         class SystemResources : ISystemResourcesProvider

@@ -1,7 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using ElvaLin.BLL;
+using Xamarin.Forms;
 using Xunit;
 
 namespace ElvaLin.Tests
@@ -39,6 +45,40 @@ namespace ElvaLin.Tests
             Assert.NotNull(domains.GetDomain("Editorial", "FCE"));
             Assert.NotNull(domains.GetDomain("Language", "Aleman"));
             Assert.Equal(new[] { "Casa", "Oficina" }, new CatalogueService().GetCatalogues().Select(c => c.Name));
+        }
+
+        [Fact]
+        public void DownloadLeavesTheMainThreadFreeWhileItRuns()
+        {
+            // A web server that answers only after the phone's main thread has run a step of its own.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var mainThreadFree = false;
+            var server = Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                using (var stream = client.GetStream())
+                {
+                    var request = new StreamReader(stream);
+                    while (request.ReadLine()?.Length > 0) { }
+                    var ran = new ManualResetEventSlim();
+                    Device.BeginInvokeOnMainThread(ran.Set);
+                    mainThreadFree = ran.Wait(TimeSpan.FromSeconds(5));
+                    var body = Encoding.UTF8.GetBytes("Title;Description;Language;Genre;Editorial;Published;Pages;Catalogue;Isbn;Author\n"
+                        + "Pedro Páramo;Comala;Español;Romance;FCE;1955;124;Casa;222;Juan Rulfo\n");
+                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+                    stream.Write(body);
+                }
+            });
+            Use("Configuración");
+            Use("Descarga de Catalogos");
+            Use("txturl", "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/catalogo.csv");
+            Use("Descargar");
+
+            AssertAlert("Se procesaron 2  registros con éxito");
+            server.Wait();
+            listener.Stop();
+            Assert.True(mainThreadFree);
         }
     }
 }
