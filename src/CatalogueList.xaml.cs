@@ -48,6 +48,11 @@ namespace ElvaLin
         void OnLstCataloguesItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             Catalogue catalogue = (Catalogue)LstCatalogues.SelectedItem;
+            // A cleared selection opens nothing; the add button opens the empty page.
+            if (catalogue == null)
+            {
+                return;
+            }
             // The selected catalogue becomes the detail page's BindingContext.
             CataloguePage pantalla = new CataloguePage();
             pantalla.BindingContext = catalogue;

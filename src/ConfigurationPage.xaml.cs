@@ -67,6 +67,11 @@ namespace ElvaLin
 		/// </summary>
 		void OnLstMenuItemSelected(object sender, SelectedItemChangedEventArgs e) 
 		{
+			// A cleared selection comes with no item and opens nothing.
+			if (e.SelectedItem == null)
+			{
+				return;
+			}
 			var selectedItem = ((Domain)e.SelectedItem).Name;
 			switch (selectedItem) {
 			case "Bibliotecas":

@@ -81,6 +81,11 @@ namespace ElvaLin
         /// </summary>
         private void OnLstDomainItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            // A cleared selection comes with no item and opens nothing.
+            if (e.SelectedItem == null)
+            {
+                return;
+            }
             DomainPage domainPage = new DomainPage();
             domainPage.BindingContext = (Domain)e.SelectedItem;
             Navigation.PushAsync(domainPage);

@@ -18,12 +18,16 @@ namespace ElvaLin {
         
         protected override void OnAppearing() {
             base.OnAppearing();
+            // A use is counted when the book is opened, not each time the page shows again.
+            bool opening = this.book == null;
             this.book = (ElvaLin.Model.Book)this.BindingContext;
             this.Picture.Source = global::Xamarin.Forms.ImageSource.FromFile(this.book.Picture == null ? "addiportada.png" : App.ImagesFolderPath + this.book.Picture);
             if (this.book.IsBorrowed) {
                 ((global::Xamarin.Forms.MenuItem)this.ToolbarItems[2]).Text = "Devolver";
             }
-            this.bookService.IncrementUses(this.book);
+            if (opening) {
+                this.bookService.IncrementUses(this.book);
+            }
         }
         
         private void OnEditarActivated(object sender, global::System.EventArgs e) {

@@ -258,6 +258,12 @@ namespace ElvaLin
                 // exists while that page is on the stack.
                 scanPage.OnScanResult += (result) =>
                 {
+                    // The scanner can raise several results before it stops; only the first
+                    // pops the page and searches.
+                    if (!scanPage.IsScanning)
+                    {
+                        return;
+                    }
                     // Libera la cámara para otros usos
                     scanPage.IsScanning = false;
                     // ZXing raises OnScanResult off the UI thread, so navigation and alerts must

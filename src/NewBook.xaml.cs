@@ -260,10 +260,15 @@ namespace ElvaLin
 			{
 				var scanPage = new ZXingScannerPage();
 				await Navigation.PushAsync(scanPage);
-				// The handler is attached after PushAsync has completed; scanning is stopped first
-				// so a second read of the same barcode does not pop the page twice.
+				// The handler is attached after PushAsync has completed; scanning is stopped at the
+				// first result and any result after it is ignored, so a second read of the same
+				// barcode does not pop the page twice.
 				scanPage.OnScanResult += (result) =>
 				{
+					if (!scanPage.IsScanning)
+					{
+						return;
+					}
 					scanPage.IsScanning = false;
 
 					// OnScanResult is raised off the UI thread, so navigation and the Isbn entry

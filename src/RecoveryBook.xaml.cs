@@ -133,10 +133,14 @@ namespace ElvaLin
 				await Navigation.PushAsync(scanPage);
 
 				// The scanner can raise several results before IsScanning takes effect, so it is
-				// switched off first; the pop and reload run on the main thread because the event
-				// arrives off it.
+				// switched off at the first and the later ones are ignored; the pop and reload run
+				// on the main thread because the event arrives off it.
 				scanPage.OnScanResult += (result) =>
 				  {
+					  if (!scanPage.IsScanning)
+					  {
+						  return;
+					  }
 					  scanPage.IsScanning = false;
 
 					  Device.BeginInvokeOnMainThread(async () =>

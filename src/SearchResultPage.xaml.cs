@@ -34,9 +34,16 @@ namespace ElvaLin
         {
 
             var selectedEmploye = (Book)e.SelectedItem;
+            if (selectedEmploye == null)
+            {
+                return;
+            }
             InfoBook infoBook = new InfoBook();
             infoBook.BindingContext = selectedEmploye;
             Navigation.PushAsync(infoBook);
+            // The list keeps its books on return, so the selection is cleared for the same book to
+            // open again.
+            lstbooks.SelectedItem = null;
         }
     }
 

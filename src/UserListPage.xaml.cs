@@ -57,9 +57,12 @@ namespace ElvaLin
 
         private void OnLstFriendsItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            // SelectedItem is null when the selection is cleared, so this pushes a page with a
-            // null context.
+            // SelectedItem is null when the selection is cleared, which opens nothing.
             Model.User user = (Model.User)e.SelectedItem;
+            if (user == null)
+            {
+                return;
+            }
 
             UserPage userPage = new UserPage();
             userPage.BindingContext = user;
