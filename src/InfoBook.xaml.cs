@@ -23,7 +23,7 @@ namespace ElvaLin {
             this.book = (ElvaLin.Model.Book)this.BindingContext;
             this.Picture.Source = global::Xamarin.Forms.ImageSource.FromFile(this.book.Picture == null ? "addiportada.png" : App.ImagesFolderPath + this.book.Picture);
             if (this.book.IsBorrowed) {
-                ((global::Xamarin.Forms.MenuItem)this.ToolbarItems[2]).Text = "Devolver";
+                this.ToolbarItems[2].Text = "Devolver";
             }
             if (opening) {
                 this.bookService.IncrementUses(this.book);
@@ -42,7 +42,7 @@ namespace ElvaLin {
                     bool answer = await this.DisplayAlert("Devolución", "Estás seguro de devolver el libro a la biblioteca?", "Seguro", "No");
                     if (answer) {
                         this.loanService.RecoveryBook(this.book);
-                        ((global::Xamarin.Forms.MenuItem)this.ToolbarItems[2]).Text = "Prestar";
+                        this.ToolbarItems[2].Text = "Prestar";
                     }
                 }
                 else {
