@@ -32,7 +32,7 @@ namespace ElvaLin
         {
             InitializeComponent();
 
-            new DomainService().FillDomainsFirtsUse();
+            new DomainService().FillDomainsFirstUse();
             new BookService().ApplyPatch001();
 
             MainPage = new NavigationPage(new MainPage());

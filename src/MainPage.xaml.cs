@@ -160,7 +160,7 @@ namespace ElvaLin
         }
         #endregion
         #region OnEvents
-        private void OnNewBoookTap(object sender, EventArgs e)
+        private void OnNewBookTap(object sender, EventArgs e)
         {
             Navigation.PushAsync(new NewBook());
         }

@@ -33,13 +33,13 @@ namespace ElvaLin
         void OnlstbooksItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
 
-            var selectedEmploye = (Book)e.SelectedItem;
-            if (selectedEmploye == null)
+            var selectedBook = (Book)e.SelectedItem;
+            if (selectedBook == null)
             {
                 return;
             }
             InfoBook infoBook = new InfoBook();
-            infoBook.BindingContext = selectedEmploye;
+            infoBook.BindingContext = selectedBook;
             Navigation.PushAsync(infoBook);
             // The list keeps its books on return, so the selection is cleared for the same book to
             // open again.

@@ -7,14 +7,14 @@ namespace ElvaLin
 {	
 	public partial class UserPage : ContentPage
 	{	
-        BLL.UserService userv;
+        BLL.UserService userService;
         Model.User userUpdated;
 
         public UserPage ()
 		{
 			InitializeComponent ();
 
-            userv = new BLL.UserService();
+            userService = new BLL.UserService();
         }
 
         protected override async void OnAppearing()
@@ -93,7 +93,7 @@ namespace ElvaLin
                         // here.
                         u.Avatar = Genre.SelectedItem.ToString() == "Amigo" ? "User.png" : "friendGirl.png";
 
-                        userv.Save(u);
+                        userService.Save(u);
 
                         await Navigation.PopAsync();
                     }
@@ -149,7 +149,7 @@ namespace ElvaLin
                 if (await DisplayAlert("Amigos", "¿Estás seguro de eliminar a tu " + userUpdated.Genre + "?", "Seguro", "No"))
                 {
                     // False means the friend still has borrowed books; the page then stays open.
-                    if (userv.DeleteUser(userUpdated) == false)
+                    if (userService.DeleteUser(userUpdated) == false)
                         await DisplayAlert("Amigos", "No es posible eliminar a tu " + userUpdated.Genre + " porque tiene libros prestados", "Ok");
                     else
                         await Navigation.PopAsync();

@@ -212,7 +212,7 @@ namespace ElvaLin.BLL
 
             List<Book> books = GetBooks();
 
-            List<String> differentCataloges = new List<String>();
+            List<String> differentCatalogues = new List<String>();
 
             // Same check as for genres, but books go to "Virtual" and no catalogue of that name is
             // created.
@@ -223,11 +223,11 @@ namespace ElvaLin.BLL
                 int total = catalogues.Where(x => x.Name.Equals(book.Catalogue)).Count();
                 if (total < 1)
                 {
-                    differentCataloges.Add(book.Catalogue);
+                    differentCatalogues.Add(book.Catalogue);
                 }
             }
 
-            foreach (string catalogue in differentCataloges)
+            foreach (string catalogue in differentCatalogues)
             {
                 List<Book> booksForCatalogue = GetBooksForCatalogue(catalogue);
                 foreach (Book b in booksForCatalogue)

@@ -54,13 +54,13 @@ namespace ElvaLin.BLL
         /// Seeds genres and languages only while no SecondUse row with value "1" exists, then
         /// writes that row so later starts skip it.
         /// </summary>
-        public void FillDomainsFirtsUse()
+        public void FillDomainsFirstUse()
         {
             if(this.IsFirstUse())
             {
                 this.FillDefaultGenres();
                 this.FillLanguages();
-                this.SaveFirtsUse();
+                this.SaveFirstUse();
             }
         }
 
@@ -117,7 +117,7 @@ namespace ElvaLin.BLL
             return isFirstUse;
         }
 
-        private void SaveFirtsUse()
+        private void SaveFirstUse()
         {
             using(var dao = new DomainDao())
             {
@@ -125,7 +125,7 @@ namespace ElvaLin.BLL
                 secondUse.Name = "SecondUse";
                 secondUse.Type = "SecondUse";
                 secondUse.Value = "1";
-                dao.SaveDomain(secondUse);
+                dao.CreateDomain(secondUse);
             }
         }
 
@@ -154,7 +154,7 @@ namespace ElvaLin.BLL
                 appliedPatch.Name = "Patch001";
                 appliedPatch.Type = "Patch001";
                 appliedPatch.Value = "1";
-                dao.SaveDomain(appliedPatch);
+                dao.CreateDomain(appliedPatch);
             }
         }
 
@@ -181,7 +181,7 @@ namespace ElvaLin.BLL
             {
                 if (domain.Id == -1)
                 {
-                    dao.SaveDomain(domain);
+                    dao.CreateDomain(domain);
                 }
                 else
                 {

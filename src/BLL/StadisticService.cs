@@ -80,7 +80,7 @@ namespace ElvaLin.BLL
         {
             List<Stadistic> stadistics = new List<Stadistic>();
             stadistics.Add(this.GetDataChartLoanBooks());
-            stadistics.Add(this.GetDataChartLoandDefeated());
+            stadistics.Add(this.GetDataChartOverdueBooks());
             return stadistics;
         }
 
@@ -95,14 +95,14 @@ namespace ElvaLin.BLL
             return new Stadistic { Name = "Prestados", Value = totalLoanBooks };
         }
 
-        public Stadistic GetDataChartLoandDefeated()
+        public Stadistic GetDataChartOverdueBooks()
         {
-            int totalLoanBooksDefeated = 0;
+            int totalOverdueBooks = 0;
             List<BookLoan> loanBooks = loanService.GetBorrowedBooks(String.Empty);
             // Overdue means the expected return date is before now; a loan due later today counts
             // from that moment on.
-            totalLoanBooksDefeated = loanBooks.Select(a => a).Where(x => x.ReturnDate < DateTime.Now).Count();
-            return new Stadistic { Name = "Vencidos", Value = totalLoanBooksDefeated };
+            totalOverdueBooks = loanBooks.Select(a => a).Where(x => x.ReturnDate < DateTime.Now).Count();
+            return new Stadistic { Name = "Vencidos", Value = totalOverdueBooks };
         }
     }
 }

@@ -12,9 +12,8 @@ namespace ElvaLin.DAL
             sqlconnection.CreateTable<Domain>();
         }
 
-        public void SaveDomain(Domain domain)
+        public void CreateDomain(Domain domain)
         {
-            // Despite its name this always inserts; use UpdateDomain for existing rows.
             sqlconnection.Insert(domain);
         }
 
