@@ -35,9 +35,7 @@ namespace ElvaLin
         {
             try
             {
-                List<Catalogue> L = new List<Catalogue>();
-                L = catalogueService.GetCatalogues();
-                LstCatalogues.ItemsSource = L;
+                LstCatalogues.ItemsSource = catalogueService.GetCatalogues();
             }
             catch
             {

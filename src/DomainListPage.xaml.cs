@@ -87,7 +87,7 @@ namespace ElvaLin
                 return;
             }
             DomainPage domainPage = new DomainPage();
-            domainPage.BindingContext = (Domain)e.SelectedItem;
+            domainPage.BindingContext = e.SelectedItem;
             Navigation.PushAsync(domainPage);
         }
     }

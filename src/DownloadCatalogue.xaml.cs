@@ -41,7 +41,7 @@ namespace ElvaLin
                     
                 }
 
-                await DisplayAlert("Descarga Biblioteca", $"Ops, no fue posible procesar el archivo verifique que se encuentre disponible", "Ok");
+                await DisplayAlert("Descarga Biblioteca", "Ops, no fue posible procesar el archivo verifique que se encuentre disponible", "Ok");
 
             }
             catch (Exception ex)

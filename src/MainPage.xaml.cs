@@ -155,7 +155,7 @@ namespace ElvaLin
             {
                 // Any failure while building the shelves leaves whatever was added up to that
                 // point on screen and shows this single message.
-                await DisplayAlert("Biblioteca", "Ops!!!, algo salió mal, vuelve a intentarlo ...", "Ok"); ;
+                await DisplayAlert("Biblioteca", "Ops!!!, algo salió mal, vuelve a intentarlo ...", "Ok");
             }
         }
         #endregion
@@ -172,8 +172,7 @@ namespace ElvaLin
         {
             try
             {
-                List<BookLoan> books = new List<BookLoan>();
-                books = loanService.GetBorrowedBooks(string.Empty);
+                List<BookLoan> books = loanService.GetBorrowedBooks(string.Empty);
                 foreach (var book in books)
                 {
                     // Loans without a cover get the placeholder file name before RecoveryBook is
@@ -193,7 +192,7 @@ namespace ElvaLin
                 }
                 else
                 {
-                    await DisplayAlert("Recuperar Libros", "Ningun amigo te debe libros", "Ok"); ;
+                    await DisplayAlert("Recuperar Libros", "Ningun amigo te debe libros", "Ok");
                 }
             }
             catch
@@ -210,7 +209,7 @@ namespace ElvaLin
         {
             try
             {
-                List<Book> books = new List<Book>();
+                List<Book> books;
                 if (criteria != null)
                 {
                     books = bookService.GetBooks(criteria);

@@ -206,11 +206,8 @@ namespace ElvaLin
 			reloadCatalogues = true;
 			reloadGenres = false;
 
-				var page = new CataloguePage
-				{
-				
-				};
-				Navigation.PushAsync(page);
+			var page = new CataloguePage();
+			Navigation.PushAsync(page);
 		}
 
 		void OnNewLanguage(object sender, EventArgs e)
@@ -297,15 +294,11 @@ namespace ElvaLin
 			{
 				await CrossMedia.Current.Initialize();
 
-				var bookService = new BookService();
 				var pathFileManager = string.Empty;				
 
 				if (CrossMedia.Current.IsPickPhotoSupported)
 				{
-					MediaFile file;
-
-					var picture = await CrossMedia.Current.PickPhotoAsync();
-					file = picture;
+					MediaFile file = await CrossMedia.Current.PickPhotoAsync();
 
 					if (file != null)
 					{

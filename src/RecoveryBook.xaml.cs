@@ -59,8 +59,7 @@ namespace ElvaLin
 					}
 				}
 
-				List<BookLoan> bookLoans = new List<BookLoan>();
-				bookLoans = this.loanService.GetBorrowedBooks(query);
+				List<BookLoan> bookLoans = this.loanService.GetBorrowedBooks(query);
 
 				foreach (BookLoan bookloan in bookLoans)
 				{

@@ -77,7 +77,7 @@ namespace ElvaLin
 
                 // Bar height is the value times 100, e.g. 0.35 gives 35, while the label shows the
                 // unscaled value.
-                var entry = new Entry((float)(x.Value * 100))
+                var entry = new Entry(x.Value * 100)
                 {
                     ValueLabel = valueLabel,
                     Color = SKColor.Parse(colors[j])
@@ -112,7 +112,7 @@ namespace ElvaLin
             {
                 var valueLabel = x.Name + " " + x.Value;
 
-                var entry = new Entry((float)(x.Value * 100))
+                var entry = new Entry(x.Value * 100)
                 {
                     ValueLabel = valueLabel,
                     Color = SKColor.Parse(colors[j])

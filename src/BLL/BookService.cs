@@ -14,7 +14,7 @@ namespace ElvaLin.BLL
         /// </summary>
         public int? GetMaxIdBook()
         {
-            int? id = 0;
+            int? id;
 
             using (var dao = new BookDao())
             {

@@ -61,7 +61,7 @@ namespace ElvaLin.BLL
 
         private void NotifyFriend(Loan loan, Book book)
         {
-            User user = new User();
+            User user;
             using (var dao = new UserDao())
             {
                 user = dao.GetUserForId(loan.UserId);
@@ -96,7 +96,7 @@ namespace ElvaLin.BLL
         {
             List<BookLoan> booksLoan = new List<BookLoan>();
 
-            List<Book> borrowedBooks = new List<Book>();
+            List<Book> borrowedBooks;
 
             using (var dao = new LoanDao())
             {
@@ -114,8 +114,7 @@ namespace ElvaLin.BLL
                 {
                     foreach (Book book in borrowedBooks)
                     {
-                        BookLoan bLoan = new BookLoan();
-                        bLoan = Mapper.Map(book);
+                        BookLoan bLoan = Mapper.Map(book);
                         List<Loan> loan = dao.GetLoanDataForBook(book);
                         // With several loans for a book, the last one listed supplies the date and
                         // friend.

@@ -86,7 +86,7 @@ namespace ElvaLin.BLL
 
         public Stadistic GetDataChartLoanBooks()
         {
-            int totalLoanBooks = 0;
+            int totalLoanBooks;
             using (var dao = new LoanDao())
             {
                 totalLoanBooks = dao.TotalBorrowedBooks();
@@ -97,11 +97,10 @@ namespace ElvaLin.BLL
 
         public Stadistic GetDataChartOverdueBooks()
         {
-            int totalOverdueBooks = 0;
             List<BookLoan> loanBooks = loanService.GetBorrowedBooks(String.Empty);
             // Overdue means the expected return date is before now; a loan due later today counts
             // from that moment on.
-            totalOverdueBooks = loanBooks.Select(a => a).Where(x => x.ReturnDate < DateTime.Now).Count();
+            int totalOverdueBooks = loanBooks.Where(x => x.ReturnDate < DateTime.Now).Count();
             return new Stadistic { Name = "Vencidos", Value = totalOverdueBooks };
         }
     }

@@ -41,19 +41,13 @@ namespace ElvaLin.DAL
 
         public int? GetMaxIdBook()
         {            
-            int? ret = 0;
-
             // Max over an empty table yields null.
-            ret = sqlconnection.Table<Book>().Max(x => (int?)x.Id);
-
-            return ret;
+            return sqlconnection.Table<Book>().Max(x => (int?)x.Id);
         }
 
         public int TotalBooksForCatalogue(string catalogue)
         {
-            var v = sqlconnection.Table<Book>().Where(x => x.Catalogue.Equals(catalogue)).Count();
-
-            return v;
+            return sqlconnection.Table<Book>().Where(x => x.Catalogue.Equals(catalogue)).Count();
         }
 
         public List<Book> GetBooks(string searchCriteria)
@@ -68,37 +62,27 @@ namespace ElvaLin.DAL
 
         public int TotalBooksForGenre(string genre)
         {
-            var v = sqlconnection.Table<Book>().Where(x => x.LiteraryGenre.Equals(genre)).Count();
-
-            return v;
+            return sqlconnection.Table<Book>().Where(x => x.LiteraryGenre.Equals(genre)).Count();
         }
 
         public int TotalBooksForEditorial(string editorial)
         {
-            var v = sqlconnection.Table<Book>().Where(x => x.Editorial.Equals(editorial)).Count();
-
-            return v;
+            return sqlconnection.Table<Book>().Where(x => x.Editorial.Equals(editorial)).Count();
         }
 
         public int TotalBooksForLanguage(string language)
         {
-            var v = sqlconnection.Table<Book>().Where(x => x.Language.Equals(language)).Count();
-
-            return v;
+            return sqlconnection.Table<Book>().Where(x => x.Language.Equals(language)).Count();
         }
 
         public int TotalBooksByGenreByCatalogue(string genre, string catalogue)
         {
-            var v = sqlconnection.Table<Book>().Where(x => x.LiteraryGenre.Equals(genre) && x.Catalogue.Equals(catalogue)).Count();
-
-            return v;
+            return sqlconnection.Table<Book>().Where(x => x.LiteraryGenre.Equals(genre) && x.Catalogue.Equals(catalogue)).Count();
         }
 
         public int TotalBooksForTitle(string title)
         {
-            var v = sqlconnection.Table<Book>().Where(x => x.Title.Equals(title)).Count();
-
-            return v;
+            return sqlconnection.Table<Book>().Where(x => x.Title.Equals(title)).Count();
         }
 
         public void DeleteBook(Book book)

@@ -52,9 +52,7 @@ namespace ElvaLin.DAL
 
         public int TotalBorrowedBooks()
         {
-            var countResult = sqlconnection.Table<Book>().Where(x => x.IsBorrowed == true).Count();
-
-            return countResult;
+            return sqlconnection.Table<Book>().Where(x => x.IsBorrowed == true).Count();
         }
 
         /// <summary>
@@ -62,9 +60,7 @@ namespace ElvaLin.DAL
         /// </summary>
         public int TotalBorrowedBooksForUser(int userId)
         {
-            var countResult = sqlconnection.Table<Loan>().Where(x => x.UserId == userId).Count();
-
-            return countResult;
+            return sqlconnection.Table<Loan>().Where(x => x.UserId == userId).Count();
         }
     }
 }

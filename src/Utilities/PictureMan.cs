@@ -13,12 +13,11 @@ namespace ElvaLin.Utilities
         /// </summary>
         public void SavePictureToDisk(System.IO.Stream stm, string name)
         {
-            var imageBytes = default(byte[]);
+            byte[] imageBytes;
 
             using (MemoryStream ms = new MemoryStream())
             {
-                Stream stream = stm;
-                stream.CopyTo(ms);
+                stm.CopyTo(ms);
                 imageBytes = ms.ToArray();
             }
                        
